@@ -91,7 +91,9 @@ public class NovicePrompt : MonoBehaviour
     public bool canControl = false;
     [SerializeField]
     public PromptData[] promptArr;
+    [SerializeField]
     private GameObject cursorPrompt;//引导提示手，作为Hola的父对象
+    [SerializeField]
     private GameObject cursorHola;//Hola
 
     /// <summary>

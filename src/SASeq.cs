@@ -185,7 +185,7 @@ public class SASeq : MonoBehaviour
             case operate.Op_Rotate:
                 {
                     SARotate rot = sAStepData.rotate;
-                    if(rot.rotateType == SARotate.RotateType.Targetrotate)
+                    if(rot.rotateType == SARotate.RotateType.TargetRotate)
                     {
                         yield return StartCoroutine(TargetRotateIE(rot.rotateObj.name, rot.targetRotate, rot.speed));
                     }

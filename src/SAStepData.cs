@@ -2,6 +2,23 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+//动作类型
+public enum operate
+{
+	Op_None,
+	Op_DelayTime,
+	Op_Appear,
+	Op_Disappear,
+	Op_PlaySpineAni,
+	Op_Move,
+	Op_Rotate,
+	Op_PlaySound,
+	Op_PlayEffectSound,
+	Op_PlayUnityAni,
+	Op_ChangeShader,
+	Op_FreeObjState,
+}
+
 [Serializable]
 public class SADelayTime
 {

@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using Spine;
-using Spine.Unity.Modules;
 
 public class TestShader : MonoBehaviour
 {
