@@ -59,7 +59,7 @@ namespace ARBodyHost
             };
             TalkingDataManager talkingData = kept.AddComponent<TalkingDataManager>();
             talkingData.versionType = TalkingDataManager.VersionType.Official;
-            talkingData.toWebBtn = Btn("UI Root/StudioBtn");
+            talkingData.toWebBtn = Obj("UI Root/StudioBtn");
         }
 
         static void Menu()
@@ -82,7 +82,7 @@ namespace ARBodyHost
             menu.mainCma = mainCamera;
             const string sea = "UI Root/Sea/";
             const string game = sea + "Part_1_Game/Btn/";
-            menu.btnsList = new List<GameObject> { AnimBtn(game + "StartBtn"), AnimBtn(game + "MoreBtn"), AnimBtn(game + "HelpBtn"), Btn(game + "WeChatBtn"), Btn(game + "MomentsBtn") };
+            menu.btnsList = new List<GameObject> { AnimBtn(game + "StartBtn"), AnimBtn(game + "MoreBtn"), AnimBtn(game + "HelpBtn"), Obj(game + "WeChatBtn"), Obj(game + "MomentsBtn") };
             Obj(game + "StartBtnMask", false);
             SkeletonAnimation book = Skeleton(sea + "Part_1_Game/Book", "open", "idle");
             BookStartAnim bookAnim = book.gameObject.AddComponent<BookStartAnim>();
@@ -98,7 +98,7 @@ namespace ARBodyHost
             movieAudio.clip = Sound("Music/Help");
             movieAudio.playOnAwake = false;
             Obj(table + "ShowVideoPage");
-            menu.btnsList.Add(Btn(table + "VideoCtrlBtn"));
+            menu.btnsList.Add(Obj(table + "VideoCtrlBtn"));
             Add<UITexture>(table + "VideoCtrlBtn");
 
             const string more = sea + "Part_4_More/";
@@ -108,13 +108,13 @@ namespace ARBodyHost
             menu.pageList = new List<GameObject>();
             foreach (string tab in new[] { "1_ChildrensBooks", "2_EarlyEducation", "3_TreasureBox", "4_ARMagicCard" })
             {
-                GameObject tableBtn = Btn(more + "Table_" + tab);
+                GameObject tableBtn = Obj(more + "Table_" + tab);
                 tableBtn.transform.localPosition = new Vector3(0, menu.moreTableBtnDown, 0);
                 menu.tableList.Add(tableBtn);
                 menu.pageList.Add(Obj(more + "Page_" + tab, false));
-                menu.btnsList.Add(Btn(more + "Page_" + tab + "/FindOutMoreBtn"));
+                menu.btnsList.Add(Obj(more + "Page_" + tab + "/FindOutMoreBtn"));
             }
-            menu.btnsList.Add(Btn(more + "Page_2_EarlyEducation/Registered_button"));
+            menu.btnsList.Add(Obj(more + "Page_2_EarlyEducation/Registered_button"));
 
             Obj(sea + "VerificationPage1", false);
             Obj(sea + "VerificationPage2", false);
@@ -133,12 +133,12 @@ namespace ARBodyHost
                 "VerificationPage2/Button_no", "RegisteredPage1/CodesBtn", "RegisteredPage1/Button_yes", "RegisteredPage1/Button_no",
                 "RegisteredPage2/DownloadBtn", "RegisteredPage2/Button_no" })
             {
-                menu.btnsList.Add(Btn(sea + name));
+                menu.btnsList.Add(Obj(sea + name));
             }
-            menu.btnsList.Add(Btn("UI Root/Part_4_ChooesBook/ReturnBtn"));
-            menu.btnsList.Add(Btn("UI Root/Part_5_Update/UpdateBtn"));
-            menu.btnsList.Add(Btn("UI Root/Part_5_Update/CancelBtn"));
-            menu.bookList = new List<GameObject> { Btn("UI Root/Part_4_ChooesBook/ARBook_1_HandsAndFeet"), Btn("UI Root/Part_4_ChooesBook/ARBook_3_Mouth") };
+            menu.btnsList.Add(Obj("UI Root/Part_4_ChooesBook/ReturnBtn"));
+            menu.btnsList.Add(Obj("UI Root/Part_5_Update/UpdateBtn"));
+            menu.btnsList.Add(Obj("UI Root/Part_5_Update/CancelBtn"));
+            menu.bookList = new List<GameObject> { Obj("UI Root/Part_4_ChooesBook/ARBook_1_HandsAndFeet"), Obj("UI Root/Part_4_ChooesBook/ARBook_3_Mouth") };
             menu.partList = new List<GameObject>();
             foreach (string part in new[] { sea + "Part_1_Game", sea + "Part_2_Help", sea + "Part_4_More", "UI Root/Part_4_ChooesBook", "UI Root/Part_5_Update", "UI Root/Part_6_JumpBook" })
             {
@@ -178,12 +178,11 @@ namespace ARBodyHost
             album.gird = grid.gameObject;
             album.pic = Obj(p + "AlbumPage/Pic", false);
             album.pic.AddComponent<UITexture>();
-            album.pic.AddComponent<BoxCollider>();
             album.pic.AddComponent<ARPic>();
             album.help = Obj(p + "HelpPage");
             Add<UITexture>(p + "HelpPage/DownCardBtn");
             List<GameObject> btns = new List<GameObject>(album.btns);
-            btns.AddRange(new[] { Btn(p + "AlbumPage/ReturnBtn"), Btn(p + "AlbumPage/HelpBtn"), Btn(p + "AlbumPage/ToAuthBtn"), Btn(p + "HelpPage/DownCardBtn"), Btn(p + "HelpPage/CloseHelpBtn") });
+            btns.AddRange(new[] { Obj(p + "AlbumPage/ReturnBtn"), Obj(p + "AlbumPage/HelpBtn"), Obj(p + "AlbumPage/ToAuthBtn"), Obj(p + "HelpPage/DownCardBtn"), Obj(p + "HelpPage/CloseHelpBtn") });
             album.btns = btns.ToArray();
         }
 
@@ -212,7 +211,7 @@ namespace ARBodyHost
             Add<UIPanel>("UI Root");
             ARPageSceneUI ui = Add<ARPageSceneUI>("UI Root");
             Add<TweenAlpha>("UI Root/MainPanel/BlackBG");
-            ui.functionBtns = new[] { Btn("UI Root/MainPanel/CameraBtn"), Btn("UI Root/MainPanel/AlbumBtn"), Btn("UI Root/MainPanel/ReturnBtn") };
+            ui.functionBtns = new[] { Obj("UI Root/MainPanel/CameraBtn"), Obj("UI Root/MainPanel/AlbumBtn"), Obj("UI Root/MainPanel/ReturnBtn") };
             Add<UITexture>("UI Root/Switching/Cover");
             Obj("UI Root/ToAuthPage", false);
             Sharing(false);
@@ -258,8 +257,11 @@ namespace ARBodyHost
             hover.paths[0].localPosition = new Vector3(-2, 3, 0);
             hover.paths[1].localPosition = new Vector3(2, 3, 0);
 
+            // Hidden until the tracker finds the page.
             GameObject plane = Obj(path + "/Plane");
-            plane.AddComponent<BoxCollider>().size = new Vector3(10, 10, 1);
+            BoxCollider collider = plane.AddComponent<BoxCollider>();
+            collider.size = new Vector3(10, 10, 1);
+            collider.enabled = false;
             plane.AddComponent<MeshRenderer>().sharedMaterials = new[] { new Material(Shader.Find("Unlit/Texture")) };
             Mesh mesh = new Mesh();
             mesh.SetVertices(new List<Vector3> { new Vector3(-5, -5, 0), new Vector3(5, -5, 0), new Vector3(-5, 5, 0), new Vector3(5, 5, 0) });
@@ -323,6 +325,7 @@ namespace ARBodyHost
             SoundManager sound = Add<SoundManager>("Managers");
             sound.bGMusicSpeaker = Add<AudioSource>("StaticGameObject/BGMusicSpeaker");
             sound.soundSpeaker = Add<AudioSource>("StaticGameObject/SoundSpeaker");
+            sound.soundSpeaker.playOnAwake = false;
             Add<CommonUIManager>("Managers");
         }
 
@@ -332,8 +335,8 @@ namespace ARBodyHost
             Add<UICamera>("UI Root/Camera");
             Add<VerifyManager>("UI Root/VerifyManager");
             Obj("UI Root/VerifyManager/Main", false);
-            Btn("UI Root/VerifyManager/Main/FingerBtn");
-            Btn("UI Root/VerifyManager/Main/CloseBtn");
+            Obj("UI Root/VerifyManager/Main/FingerBtn");
+            Obj("UI Root/VerifyManager/Main/CloseBtn");
         }
 
         // The share and share-failure pages (ARAlbumUI); the album scene adds its own pages.
@@ -345,7 +348,7 @@ namespace ARBodyHost
             Obj(p + "Title", false);
             album.pageList = new List<GameObject> { Obj(p + "SharePage", false), Obj(p + "ShareFailurePage", false) };
             Add<UITexture>(p + "SharePage/Picture");
-            album.btns = new[] { Btn(p + "SharePage/CloseBtn"), Btn(p + "SharePage/WeChatBtn"), Btn(p + "SharePage/MomentsBtn"), Btn(p + "ShareFailurePage/YesBtn") };
+            album.btns = new[] { Obj(p + "SharePage/CloseBtn"), Obj(p + "SharePage/WeChatBtn"), Obj(p + "SharePage/MomentsBtn"), Obj(p + "ShareFailurePage/YesBtn") };
             return album;
         }
 
@@ -378,16 +381,9 @@ namespace ARBodyHost
             return Resources.Load<AudioClip>(path);
         }
 
-        static GameObject Btn(string path)
-        {
-            GameObject button = Obj(path);
-            button.AddComponent<BoxCollider>();
-            return button;
-        }
-
         static GameObject AnimBtn(string path)
         {
-            GameObject button = Btn(path);
+            GameObject button = Obj(path);
             button.AddComponent<Animator>().clips.Add(Clip("ARBodyBtn_1", 0.3f));
             return button;
         }

@@ -177,21 +177,14 @@ public class Texture2D : Texture
 
 public class TextAsset : Object
 {
-    private readonly string content;
-
-    public TextAsset() : this("")
+    public TextAsset(string text = "")
     {
+        this.text = text ?? "";
     }
 
-    public TextAsset(string text)
-    {
-        content = text ?? "";
-    }
+    public string text { get; }
 
-    public string text => content;
-    public byte[] bytes => Encoding.UTF8.GetBytes(content);
-
-    public override string ToString() => content;
+    public override string ToString() => text;
 }
 
 public class Font : Object
@@ -225,7 +218,7 @@ public class AssetBundle : Object
         {
             foreach (ZipArchiveEntry entry in zip.Entries)
             {
-                if (entry.Name.Length == 0 || !string.Equals(Path.GetFileNameWithoutExtension(entry.Name), name, StringComparison.OrdinalIgnoreCase))
+                if (entry.Name.Length == 0 || !string.Equals(Path.GetFileNameWithoutExtension(entry.Name), name, StringComparison.Ordinal))
                 {
                     continue;
                 }

@@ -40,38 +40,13 @@ public class GameObject : Object
     public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
     public Component AddComponent(Type componentType) => Player.AddComponent(this, componentType);
 
-    public T GetComponent<T>()
-    {
-        foreach (Component c in components)
-        {
-            if (c is T found)
-            {
-                return found;
-            }
-        }
-        return default(T);
-    }
-
+    public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
     public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
-    public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-    {
-        var found = new List<T>();
-        Collect(this, includeInactive, found);
-        return found.ToArray();
-    }
 
-    private static void Collect<T>(GameObject go, bool includeInactive, List<T> found)
-    {
-        if (!includeInactive && !go.activeInHierarchy)
-        {
-            return;
-        }
-        found.AddRange(go.components.OfType<T>());
-        foreach (Transform child in go.transform.children)
-        {
-            Collect(child.owner, includeInactive, found);
-        }
-    }
+    public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
+        includeInactive || activeInHierarchy
+            ? components.OfType<T>().Concat(transform.children.SelectMany(c => c.owner.GetComponentsInChildren<T>(includeInactive))).ToArray()
+            : new T[0];
 
     // Calls the named method (any access, 0 or 1 parameter) on every component, active or not.
     public void SendMessage(string methodName, object value = null)
@@ -103,46 +78,15 @@ public class GameObject : Object
     // Active objects only; a name with '/' is a path (from a root when it starts with '/').
     public static GameObject Find(string name)
     {
-        if (string.IsNullOrEmpty(name))
-        {
-            return null;
-        }
-        bool rooted = name.StartsWith("/");
-        string[] parts = name.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
-        foreach (GameObject go in Player.Objects)
-        {
-            if (parts.Length == 0 || go.name != parts[0] || !go.activeInHierarchy || (rooted && go.transform.parentTf is not null))
-            {
-                continue;
-            }
-            GameObject hit = Descend(go, parts, 1);
-            if (hit != null)
-            {
-                return hit;
-            }
-        }
-        return null;
+        string[] parts = (name ?? "").Split('/', StringSplitOptions.RemoveEmptyEntries);
+        return parts.Length == 0 ? null : Player.Objects.Where(go => !(name.StartsWith("/") && go.transform.parentTf is not null))
+            .Select(go => Descend(go, parts, 0)).FirstOrDefault(hit => hit is not null);
     }
 
-    private static GameObject Descend(GameObject go, string[] parts, int index)
-    {
-        if (index == parts.Length)
-        {
-            return go;
-        }
-        foreach (Transform child in go.transform.children)
-        {
-            if (child.name == parts[index] && child.owner.activeInHierarchy)
-            {
-                GameObject hit = Descend(child.owner, parts, index + 1);
-                if (hit != null)
-                {
-                    return hit;
-                }
-            }
-        }
-        return null;
-    }
+    private static GameObject Descend(GameObject go, string[] parts, int index) =>
+        go.name != parts[index] || !go.activeInHierarchy ? null
+        : index == parts.Length - 1 ? go
+        : go.transform.children.Select(c => Descend(c.owner, parts, index + 1)).FirstOrDefault(hit => hit is not null);
 }
 
 // World position composes the parents' positions and scales; rotation is kept per transform.
@@ -179,19 +123,8 @@ public class Transform : Component, IEnumerable
     public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
     // Children by relative path, inactive ones included; null when absent.
-    public Transform Find(string path)
-    {
-        Transform current = this;
-        foreach (string part in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
-        {
-            current = current.children.FirstOrDefault(c => c.name == part);
-            if (current is null)
-            {
-                return null;
-            }
-        }
-        return current;
-    }
+    public Transform Find(string path) =>
+        path.Split('/', StringSplitOptions.RemoveEmptyEntries).Aggregate(this, (t, part) => t?.children.FirstOrDefault(c => c.name == part));
 
     public Transform FindChild(string path) => Find(path);
 

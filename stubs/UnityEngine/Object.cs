@@ -7,14 +7,9 @@ namespace UnityEngine;
 
 public class Object
 {
-    private string objectName = "";
     internal bool destroyed;
 
-    public virtual string name
-    {
-        get { return objectName; }
-        set { objectName = value; }
-    }
+    public virtual string name { get; set; } = "";
 
     public static void Destroy(Object obj, float t = 0f) => Player.Destroy(obj, t);
     public static Object Instantiate(Object original) => Player.Clone(original);
@@ -53,18 +48,8 @@ public class Component : Object
 
     public override string name
     {
-        get { return owner is null ? base.name : owner.name; }
-        set
-        {
-            if (owner is null)
-            {
-                base.name = value;
-            }
-            else
-            {
-                owner.name = value;
-            }
-        }
+        get { return owner.name; }
+        set { owner.name = value; }
     }
 
     public string tag

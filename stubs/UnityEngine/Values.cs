@@ -136,9 +136,6 @@ public struct Color
         t = Mathf.Clamp01(t);
         return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
     }
-
-    public override string ToString() =>
-        string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
 }
 
 public struct Color32
@@ -166,8 +163,6 @@ public struct Color32
         return new Color32((byte)(x.r + (y.r - x.r) * t), (byte)(x.g + (y.g - x.g) * t),
             (byte)(x.b + (y.b - x.b) * t), (byte)(x.a + (y.a - x.a) * t));
     }
-
-    public override string ToString() => string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a);
 
     private static byte ToByte(float channel) => (byte)Math.Round(Mathf.Clamp01(channel) * 255f);
 }
@@ -216,7 +211,6 @@ public static class Mathf
     public static float Abs(float f) => Math.Abs(f);
     public static int Abs(int value) => Math.Abs(value);
     public static float Max(float a, float b) => a > b ? a : b;
-    public static float Min(float a, float b) => a < b ? a : b;
     public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
     public static float Clamp01(float value) => Clamp(value, 0f, 1f);
 
@@ -227,8 +221,6 @@ public static class Mathf
 public static class Random
 {
     private static System.Random source = new System.Random(0);
-
-    public static float value => (float)source.NextDouble();
 
     public static int Range(int min, int max) => max <= min ? min : source.Next(min, max);
     public static float Range(float min, float max) => min + (float)source.NextDouble() * (max - min);

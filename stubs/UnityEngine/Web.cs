@@ -65,7 +65,6 @@ public class WWW : IDisposable
 
     public string url { get; }
     public bool isDone => done;
-    public float progress => done ? 1f : 0f;
 
     // Null on success; "<code> <reason>" for a status of 400 or more; the message when no connection was made.
     public string error => done ? failure : null;
