@@ -31,12 +31,14 @@ namespace ARBodyHost
 
         static string SourceFolder()
         {
-            DirectoryInfo dir = new DirectoryInfo(System.AppContext.BaseDirectory);
-            while (dir != null && !File.Exists(Path.Combine(dir.FullName, "src", "ARBody.csproj")))
+            foreach (AssemblyMetadataAttribute data in typeof(Scenes).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>())
             {
-                dir = dir.Parent;
+                if (data.Key == "DataPath")
+                {
+                    return data.Value;
+                }
             }
-            return dir == null ? Path.GetFullPath("src") : Path.Combine(dir.FullName, "src");
+            return Path.GetFullPath("src");
         }
 
         static void Splash()

@@ -311,37 +311,27 @@ public class Animator : Behaviour
     public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) =>
         Current == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo { clip = Current } };
 
-    // Events whose time is passed are sent with SendMessage; the clip wraps at its end.
+    // Events whose time is passed are sent with SendMessage; the clip plays once and holds its end.
     private void Update()
     {
         AnimationClip clip = Current;
-        if (clip == null || clip.length <= 0f)
+        if (clip == null || time >= clip.length)
         {
             return;
         }
         float from = time;
         time += Time.deltaTime;
         int play = plays;
-        while (true)
+        foreach (AnimationEvent e in clip.events)
         {
-            bool wraps = time >= clip.length;
-            foreach (AnimationEvent e in clip.events ?? new AnimationEvent[0])
+            if (e.time >= from && (e.time < time || time >= clip.length))
             {
-                if (e.time >= from && (e.time < time || (wraps && e.time <= clip.length)))
+                gameObject.SendMessage(e.functionName, e.stringParameter);
+                if (play != plays || destroyed)
                 {
-                    gameObject.SendMessage(e.functionName, e.stringParameter);
-                    if (play != plays || destroyed)
-                    {
-                        return;
-                    }
+                    return;
                 }
             }
-            if (!wraps)
-            {
-                return;
-            }
-            time -= clip.length;
-            from = 0f;
         }
     }
 }
