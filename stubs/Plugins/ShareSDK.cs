@@ -23,21 +23,9 @@ namespace cn.sharesdk.unity3d
 
     public class ShareContent
     {
-        public string Title { get; private set; }
-        public string Text { get; private set; }
         public string ImagePath { get; private set; }
         public string Url { get; private set; }
         public int ShareType { get; private set; }
-
-        public void SetTitle(string title)
-        {
-            Title = title;
-        }
-
-        public void SetText(string text)
-        {
-            Text = text;
-        }
 
         public void SetImagePath(string imagePath)
         {

@@ -82,7 +82,6 @@ public struct Quaternion
         set { angles = value; }
     }
 
-    public static Quaternion identity => new Quaternion();
 
     public static Quaternion Euler(float x, float y, float z) => Euler(new Vector3(x, y, z));
     public static Quaternion Euler(Vector3 euler) => new Quaternion { angles = euler };
@@ -200,7 +199,6 @@ public struct RaycastHit
 
 public struct Touch
 {
-    public int fingerId;
     public Vector3 position;
     public TouchPhase phase;
     public int tapCount;
