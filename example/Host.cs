@@ -111,6 +111,11 @@ namespace ARBodyHost
             UICamera.hoveredObject = go;
             UICamera.Notify(go, "OnPress", true);
             Player.Run(seconds);
+            if (seconds > 0)
+            {
+                // The release is seen in the frame after the held time has passed.
+                Player.Step();
+            }
             UICamera.Notify(go, "OnPress", false);
             UICamera.Notify(go, "OnClick", null);
             UICamera.hoveredObject = null;
