@@ -195,9 +195,10 @@ namespace ARBodyTests
         public void J24_EarlyReleaseAndMissingColliderAreRefused()
         {
             UICamera.Notify(ParentButton(), "OnClick", null);
-            Run("wait 1");
+            Run("wait 2.9");
             Release();
             Assert.Contains("请长按解锁", Output);
+            Assert.DoesNotContain("验证成功", Output);
             ParentCheck.AddButtonLis(new GameObject("NoCollider"));
             Assert.Contains("Error:     请检测按钮是否拥有触发器", Output);
         }
