@@ -74,6 +74,17 @@ namespace ARBodyTests
             Debuger.EnableLog = true;
         }
 
+        // A scene change that waits for a two-second voice clip, then goes through Loading.
+        protected void LoadsAfterTwoSeconds(string from, string scene)
+        {
+            Run("wait 1.9");
+            Assert.Equal(from, Player.CurrentScene);
+            Run("wait 0.2");
+            Assert.Equal("Loading", Player.CurrentScene);
+            Run("wait 3");
+            Assert.Equal(scene, Player.CurrentScene);
+        }
+
         protected static GameObject Find(string path)
         {
             return Host.Find(path, false);

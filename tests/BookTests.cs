@@ -168,12 +168,7 @@ namespace ARBodyTests
             Assert.True(Shown("Switching"));
             Assert.Equal("Book3", Texture("Switching/Cover"));
             Assert.Equal(1, Count("Sound SoundSpeaker: ARBody_Mouth1"));
-            Run("wait 1.9");
-            Assert.Equal(Book1, Player.CurrentScene);
-            Run("wait 0.2");
-            Assert.Equal("Loading", Player.CurrentScene);
-            Run("wait 2");
-            Assert.Equal("ARBook_3_Mouth", Player.CurrentScene);
+            LoadsAfterTwoSeconds(Book1, "ARBook_3_Mouth");
         }
 
         [Fact]

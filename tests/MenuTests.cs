@@ -84,16 +84,6 @@ namespace ARBodyTests
             return web;
         }
 
-        void LoadsAfterTwoSeconds(string scene)
-        {
-            Run("wait 1.9");
-            Assert.Equal("ARBodyMenu", Player.CurrentScene);
-            Run("wait 0.2");
-            Assert.Equal("Loading", Player.CurrentScene);
-            Run("wait 3");
-            Assert.Equal(scene, Player.CurrentScene);
-        }
-
         [Fact]
         public void J1_SplashLoadsTheMenuAfterThreeSecondsAndTracksTheSession()
         {
@@ -190,7 +180,7 @@ namespace ARBodyTests
             Assert.False(Shown("VerificationPage1"));
             Assert.Equal("Book1", Cover);
             Assert.Contains("Sound SoundSpeaker: ARBody_HandsAndFeet2", Output);
-            LoadsAfterTwoSeconds("ARBook_1_HandsAndFeet");
+            LoadsAfterTwoSeconds("ARBodyMenu", "ARBook_1_HandsAndFeet");
         }
 
         [Fact]
@@ -202,7 +192,7 @@ namespace ARBodyTests
             Assert.True(Shown("Part_6_JumpBook"));
             Assert.Equal("Book3", Cover);
             Assert.Contains("Sound SoundSpeaker: ARBody_Mouth2", Output);
-            LoadsAfterTwoSeconds("ARBook_3_Mouth");
+            LoadsAfterTwoSeconds("ARBodyMenu", "ARBook_3_Mouth");
         }
 
         [Fact]
