@@ -363,8 +363,8 @@ namespace ARBodyTests
             Assert.Empty(Text("EnterBox1/Label"));
             Assert.Equal("手机号码输入错误", Text("ErrorLabel"));
             Run("type EnterBox1/Label 13800138000\npress CodesBtn\nwait 1");
-            // Sent: the stand-in has no gift_send service, so the request fails.
-            Assert.Equal("连接服务器失败,请稍后再试", Text("ErrorLabel"));
+            // Sent: the stand-in has no gift left to send (1012), which the page does not show.
+            Assert.Equal("手机号码输入错误", Text("ErrorLabel"));
             Assert.False(Shown("CodesBtn"));
             Assert.True(Shown("ReciprocalLable"));
             Assert.Equal("59", Text("ReciprocalLable"));
@@ -404,14 +404,12 @@ namespace ARBodyTests
         [Fact]
         public void J11_NotYetRegisteredShowsTheGiftButton()
         {
-            Start(true);
-            using (Refuse("1024", out string url))
-            {
-                RegisterSYVEREL.Instance.RegisterPath = url;
-                RegisterSYVEREL.Instance.CheckRegister();
-                Run("wait 0.1");
-            }
+            PlayerPrefs.SetInt("authed", 1);
+            PlayerPrefs.SetString("authCode", "CODE");
+            RegisterSYVEREL.isAuth = true;
+            Start();
             Assert.True(Find("Registered_button").activeSelf);
+            Assert.DoesNotContain("Exception:", Output);
         }
 
         [Fact]

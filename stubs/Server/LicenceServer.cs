@@ -1,4 +1,4 @@
-// Stand-in for the app's licence and version web service: it refuses every licence request.
+// Stand-in for the app's licence, gift and version web service: it refuses every licence and gift request.
 using System;
 using System.IO;
 using System.Net;
@@ -10,8 +10,13 @@ namespace StubServer
     public sealed class LicenceServer : IDisposable
     {
         private const string AuthPath = "/api/products/10/auth/";
+        private const string GiftSendPath = "/api/products/10/gift_send/";
+        private const string GiftPath = "/api/products/10/gift/";
         private const string NoDevice = "{\"errcode\":[\"1004\"],\"msg\":[\"设备未授权\"]}";
         private const string WrongCode = "{\"errcode\":[\"1001\"],\"msg\":[\"授权码错误\"]}";
+        private const string NoGiftLeft = "{\"errcode\":[\"1012\"]}";
+        private const string WrongVerifyCode = "{\"errcode\":[\"1022\"]}";
+        private const string NotTaken = "{\"errcode\":[\"1024\"]}";
         private const string NotFound = "{\"detail\":\"Not found.\"}";
 
         private readonly HttpListener listener = new HttpListener();
@@ -84,7 +89,15 @@ namespace StubServer
             string path = request.Url.AbsolutePath;
             if (request.HttpMethod == "POST" && path == AuthPath)
             {
-                Send(context.Response, 400, HasCode(request) ? WrongCode : NoDevice);
+                Send(context.Response, 400, HasField(request, "code") ? WrongCode : NoDevice);
+            }
+            else if (request.HttpMethod == "POST" && path == GiftSendPath)
+            {
+                Send(context.Response, 400, NoGiftLeft);
+            }
+            else if (request.HttpMethod == "POST" && path == GiftPath)
+            {
+                Send(context.Response, 400, HasField(request, "verify_code") ? WrongVerifyCode : NotTaken);
             }
             else if (request.HttpMethod == "GET" && path == "/version" && File.Exists(versionFile))
             {
@@ -96,7 +109,7 @@ namespace StubServer
             }
         }
 
-        private static bool HasCode(HttpListenerRequest request)
+        private static bool HasField(HttpListenerRequest request, string field)
         {
             string body;
             using (StreamReader reader = new StreamReader(request.InputStream, Encoding.UTF8))
@@ -106,7 +119,7 @@ namespace StubServer
             foreach (string pair in body.Split('&'))
             {
                 string key = pair.Split('=')[0];
-                if (WebUtility.UrlDecode(key) == "code")
+                if (WebUtility.UrlDecode(key) == field)
                 {
                     return true;
                 }
