@@ -347,8 +347,7 @@ namespace ARBodyHost
             const string p = "UI Root/PhotoSharingSystem/";
             ARAlbumUI album = Add<ARAlbumUI>("UI Root/PhotoSharingSystem");
             album.isAlbum = isAlbum;
-            Obj(p + "Title", false);
-            album.pageList = new List<GameObject> { Obj(p + "SharePage", false), Obj(p + "ShareFailurePage", false) };
+            album.pageList = new List<GameObject> { Obj(p + "Title", false), Obj(p + "SharePage", false), Obj(p + "ShareFailurePage", false) };
             Add<UITexture>(p + "SharePage/Picture");
             album.btns = new[] { Obj(p + "SharePage/CloseBtn"), Obj(p + "SharePage/WeChatBtn"), Obj(p + "SharePage/MomentsBtn"), Obj(p + "ShareFailurePage/YesBtn") };
             return album;

@@ -184,6 +184,7 @@ public class ARPageSceneUI : MonoBehaviour {
 			SASeq.Instance.StopSAAni();
 		}
 		
+        ARAlbumUI.Instance.choiceFileName = "BrisaBex_" + ScreenshotManager.ScreenShotNumber + ".png";
         ARAlbumUI.Instance.ShowSharePage(tex);
         photoSharingSystem.Find("Title").gameObject.SetActive(true);
         isPohto = true;

@@ -563,6 +563,7 @@ public class SASeq : MonoBehaviour
         foreach (Transform sk in eventSK)
         {
             SkeletonAnimation skspine = sk.FindChild("Ani/" + sk.name + "_S").GetComponent<SkeletonAnimation>();
+            skspine.state.Event -= HandleEvent;
             skspine.state.Event += HandleEvent;
         }
     }

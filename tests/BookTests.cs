@@ -108,6 +108,9 @@ namespace ARBodyTests
             Assert.Null(Skeleton.AnimationName);
             Assert.Null(ARBodyMain.Instance.curPage);
             Assert.False(page.EntranceCompelet || page.PerformCompelet);
+            int jumps = Count("Sound Jump: Jump");
+            Run("found Page_1_Rabbit\nwait 1");
+            Assert.Equal(jumps + 1, Count("Sound Jump: Jump"));
         }
 
         [Fact]
@@ -187,7 +190,10 @@ namespace ARBodyTests
             Assert.False(SoundManager.Instance.bGMusicSpeaker.isPlaying || Seq.isPlaySA);
             Run("found Page_1_Rabbit");
             Assert.False(SoundManager.Instance.bGMusicSpeaker.isPlaying);
+            Run("press SharePage/WeChatBtn\nhold FingerBtn 3.1");
+            Assert.Matches("ShareSDK WeChat type 2 image .*DCIM/ARBody/BrisaBex_1.png", Output);
             Run("press SharePage/CloseBtn\nfound Page_1_Rabbit");
+            Assert.False(Shown("Title"));
             Assert.True(SoundManager.Instance.bGMusicSpeaker.isPlaying);
         }
 
