@@ -766,18 +766,17 @@ public class ARBodyMenuUI : MonoBehaviour {
         float deltaZ = 0;
         if (rotate.x != 0)
         {
-             // Dividing max by the signed component gives a per-axis step of +1 or -1 times the
-             // ratio; for rotate (0,0,-90) max is 90 and deltaZ is -1, so each frame turns z by
-             // -speed.
-             deltaX = max / rotate.x;
+             // Dividing the signed component by max gives each axis its share of the step; for
+             // rotate (0,0,-90) max is 90 and deltaZ is -1, so each frame turns z by -speed.
+             deltaX = rotate.x / max;
         }
         if (rotate.y != 0)
         {
-            deltaY = max / rotate.y;
+            deltaY = rotate.y / max;
         }
         if (rotate.z != 0)
         {
-            deltaZ = max / rotate.z;
+            deltaZ = rotate.z / max;
         }
         // The loop counts down the largest axis magnitude in steps of speed, so 90 degrees at
         // speed 10 takes 9 frames; a speed that does not divide the angle overshoots, which the

@@ -170,7 +170,10 @@ public class ARPageSceneUI : MonoBehaviour {
 		uiRoot.gameObject.GetComponent<UIPanel>().enabled = true;
         CameraDevice.Instance.Start();
 		
-		SASeq.Instance.PlayEffectVoice("DropShutter","DropShutter",1);
+		if(SASeq.Instance != null)
+		{
+			SASeq.Instance.PlayEffectVoice("DropShutter","DropShutter",1);
+		}
 		mainPanel.gameObject.SetActive(true);
 		Debuger.Log("拍照完成");
 		

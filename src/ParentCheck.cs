@@ -34,15 +34,20 @@ public class ParentCheck : MonoBehaviour
             return;
         }
 
-        UIEventListener.Get(g).onClick += OnClickEvent;
+        UIEventListener.Get(g).onPress += OnClickEvent;
     }
 
     /// <summary>
     /// 计数按钮，触发计数过程函数
     /// </summary>
     /// <param name="_btn"></param>
-    static void OnClickEvent(GameObject _btn)
+    static void OnClickEvent(GameObject _btn, bool isPressed)
     {
+        // Timing starts at the press; the release ends it in TestClickType.
+        if (!isPressed)
+        {
+            return;
+        }
         ParentCheck instance = CreatInstance(string.Empty);
         instance.StartCoroutine(instance.TestClickType(_btn, instance.gameObject));
     }
@@ -51,7 +56,7 @@ public class ParentCheck : MonoBehaviour
     /// </summary>
     IEnumerator TestClickType(GameObject _btn, GameObject _instance)
     {
-        // Skips the frame of the click itself.
+        // Skips the frame of the press itself.
         yield return null;
         float _time = 0;
 
@@ -60,13 +65,13 @@ public class ParentCheck : MonoBehaviour
             yield return 0;
             _time += Time.deltaTime;
 
-            // Time runs from the frame after the click to the next mouse-up. Holding 3 s or more
+            // Time runs from the frame after the press to the mouse-up. Holding 3 s or more
             // succeeds.
             if (Input.GetMouseButtonUp(0))//鼠标抬起，停止计时
             {
                 // The handler is removed after the first timing whatever the result, so the button
                 // checks only once.
-                UIEventListener.Get(_btn).onClick -= OnClickEvent;
+                UIEventListener.Get(_btn).onPress -= OnClickEvent;
 
                 if (_time >= 3.0f)
                 {

@@ -107,26 +107,26 @@ public class SAPath : MonoBehaviour
 		float deltaX = 0, deltaY = 0, deltaZ = 0;
 		if (rotate.x != 0)
 		{
-			// Each axis step is max divided by that axis, e.g. (0,180,0) gives deltaY = 1, so
+			// Each axis step is that axis divided by max, e.g. (0,180,0) gives deltaY = 1, so
 			// rotateSpeed degrees are applied per frame.
-			deltaX = max / rotate.x;
+			deltaX = rotate.x / max;
 		}
 		if (rotate.y != 0)
 		{
-			deltaY = max / rotate.y;
+			deltaY = rotate.y / max;
 		}
 		if (rotate.z != 0)
 		{
-			deltaZ = max / rotate.z;
+			deltaZ = rotate.z / max;
 		}
 
 		float countDown = Mathf.Abs(max);
 		while (countDown > 0)
 		{
-			moveObj.transform.Rotate(new Vector3(rotateSpeed * deltaX, rotateSpeed * deltaY, rotateSpeed * deltaZ));
-			// The loop subtracts rotateSpeed each frame, so the total can overshoot when max is
-			// not a multiple of it.
-			countDown -= rotateSpeed;
+			// The last step is cut to what is left, so the turn ends on the given amount.
+			float step = Mathf.Min(rotateSpeed, countDown);
+			moveObj.transform.Rotate(new Vector3(step * deltaX, step * deltaY, step * deltaZ));
+			countDown -= step;
 			yield return null;
 		}
 	}

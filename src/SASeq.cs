@@ -34,7 +34,7 @@ public class SASeq : MonoBehaviour
         {
             if (_instance == null)
             {
-                GameObject obj = GameObject.Find("ScriptsManager").gameObject;
+                GameObject obj = GameObject.Find("ScriptsManager");
                 if (obj != null)
                 {
                     _instance = obj.GetComponent<SASeq>();
@@ -116,6 +116,7 @@ public class SASeq : MonoBehaviour
     /// </summary>
     public void GoOnSAStep(int index, int total)
     {
+        sAConfig.sAConfig[sAAniIndex].goOnstartStepIndex = total;
         for (int i = index; i < total; i++)
         {
             SAStepData tempSAStepData = sAConfig.sAConfig[sAAniIndex].seq[i];
@@ -177,7 +178,6 @@ public class SASeq : MonoBehaviour
             case operate.Op_Move:
                 {
                     SAMove mov = sAStepData.move;
-                    sAConfig.sAConfig[sAAniIndex].currentStepIndex++;
                     yield return StartCoroutine(MoveTo(mov.moveObj.name, mov.spineAniName, mov.targetPos, mov.speed, mov.spineAniSpeed));
                     Debuger.Log("SAMov----------------------------------------------！" + stepIndex);
                     break;
@@ -232,14 +232,10 @@ public class SASeq : MonoBehaviour
                     break;
                 }
         }
-        // Each step must advance currentStepIndex exactly once. Op_Move advances it before moving,
-        // so it is skipped here. The sequence counts as finished only when this counter reaches
-        // seq.Count.
+        // Each step advances currentStepIndex exactly once, when it ends. The sequence counts as
+        // finished only when this counter reaches seq.Count.
         Debuger.Log("SA动画播放XX！" + stepIndex);
-        if (operateType != operate.Op_Move)
-        {
-            sAConfig.sAConfig[sAAniIndex].currentStepIndex++;
-        }
+        sAConfig.sAConfig[sAAniIndex].currentStepIndex++;
         Debuger.Log("SA动画播放XXYYYYYYYYYYY！" + stepIndex + "-" + sAConfig.sAConfig[sAAniIndex].currentStepIndex);
         // The next batch starts only when the last still-running step of the current batch removes
         // itself.
@@ -275,7 +271,7 @@ public class SASeq : MonoBehaviour
             string idleObjName = pageObj.name.Split('_')[2];
 
             Debuger.Log("idleObjName:" + idleObjName);
-            Transform idleObj = pageObj.transform.FindChild("SpineGroup/"+idleObjName+"/Ani/" + idleObjName + "_S").transform;
+            Transform idleObj = pageObj.transform.FindChild("SpineGroup/"+idleObjName+"/Ani/" + idleObjName + "_S");
             if (idleObj != null)
             {
                 if (sAConfig.idleAniName != string.Empty)
@@ -424,21 +420,23 @@ public class SASeq : MonoBehaviour
         float deltaZ = 0;
         if(rotate.x != 0)
         {
-            deltaX = max / rotate.x;
+            deltaX = rotate.x / max;
         }
         if (rotate.y != 0)
         {
-            deltaY = max / rotate.y;
+            deltaY = rotate.y / max;
         }
         if (rotate.z != 0)
         {
-            deltaZ = max / rotate.z;
+            deltaZ = rotate.z / max;
         }
         float countDown = Mathf.Abs(max);
         while (countDown > 0)
-        {           
-            obj.transform.Rotate(new Vector3(speed * deltaX, speed * deltaY, speed * deltaZ));
-            countDown -= speed;
+        {
+            // The last step is cut to what is left, so the turn ends on the given amount.
+            float step = Mathf.Min(speed, countDown);
+            obj.transform.Rotate(new Vector3(step * deltaX, step * deltaY, step * deltaZ));
+            countDown -= step;
             yield return null;
         }
     }
@@ -453,6 +451,8 @@ public class SASeq : MonoBehaviour
         {
             Debug.LogError("Null obj! objName:" + objName);
         }
+        // Read-back angles lie in 0..360, so the target is brought into that range too.
+        rotate = new Vector3(Mathf.Repeat(rotate.x, 360f), Mathf.Repeat(rotate.y, 360f), Mathf.Repeat(rotate.z, 360f));
         while (true)
         {
             float offsetX = Mathf.Abs(obj.transform.localEulerAngles.x) - Mathf.Abs(rotate.x);
@@ -572,7 +572,7 @@ public class SASeq : MonoBehaviour
         foreach (Transform sk in eventSK)
         {
             SkeletonAnimation skspine = sk.FindChild("Ani/" + sk.name + "_S").GetComponent<SkeletonAnimation>();
-            skspine.state.GetCurrent(0).Event -= HandleEvent;
+            skspine.state.Event -= HandleEvent;
         }
     }
     /// <summary>

@@ -144,6 +144,9 @@ namespace ARBodyTests
             Run("lost " + target);
             Assert.DoesNotContain(true, Enabled(page));
             Assert.Null(ARBodyMain.Instance.curPage);
+            ARPosSmoothing.Instance = null;
+            Run("found " + target);
+            Assert.DoesNotContain("Exception:", Output);
         }
 
         [Fact]
@@ -195,6 +198,12 @@ namespace ARBodyTests
             Run("press SharePage/CloseBtn\nfound Page_1_Rabbit");
             Assert.False(Shown("Title"));
             Assert.True(SoundManager.Instance.bGMusicSpeaker.isPlaying);
+            // A save that ends after ScriptsManager is gone still restores the UI.
+            UICamera.Notify(Find("CameraBtn"), "OnPress", true);
+            UnityEngine.Object.Destroy(Find("ScriptsManager"));
+            Run("wait 0.1");
+            Assert.True(Shown("MainPanel") && Shown("Title"));
+            Assert.DoesNotContain("Exception:", Output);
         }
 
         [Theory]
@@ -373,27 +382,61 @@ namespace ARBodyTests
         public void J21_StepsRunInBatchesSplitWhereStartNextStepIsFalse()
         {
             SASeq seq = null;
+            // The last batch has no unflagged step, and its move outlasts its delay.
             SASequence sequence = new SASequence
             {
-                seq = new[] { true, true, false, true, false }.Select(next => new SAStepData { stepType = operate.Op_DelayTime, startNextStep = next, delayTime = new SADelayTime { time = 1 } }).ToList()
+                seq = new[] { true, true, false, true, true }.Select(next => new SAStepData { stepType = operate.Op_DelayTime, startNextStep = next, delayTime = new SADelayTime { time = 1 } }).ToList()
             };
             Player.Build(() =>
             {
                 seq = new GameObject("ScriptsManager").AddComponent<SASeq>();
-                seq.pageObj = new GameObject("Page").transform;
+                seq.isAR = true;
+                seq.pageObj = new GameObject("Page_1_Nobody").transform;
                 SAConfig config = new GameObject("SpineScript").AddComponent<SAConfig>();
                 config.transform.parent = seq.pageObj;
                 config.sAConfig = new List<SASequence> { sequence };
-                new GameObject("SpineGroup").transform.parent = seq.pageObj;
+                Transform parent = seq.pageObj;
+                foreach (string name in new[] { "SpineGroup", "Walker", "Ani", "Walker_S" })
+                {
+                    GameObject child = new GameObject(name);
+                    child.transform.parent = parent;
+                    parent = child.transform;
+                }
+                parent.gameObject.AddComponent<SkeletonAnimation>();
+                sequence.seq[3] = new SAStepData { stepType = operate.Op_Move, startNextStep = true, move = new SAMove { moveObj = parent.parent.parent.gameObject, spineAniName = "", targetPos = new Vector3(2, 0, 0) } };
             });
+            int ends = 0;
+            seq.onSAAniComplete += () => ends++;
             seq.StartSAAni(0);
             Assert.Equal(new[] { 0, 1, 2 }, sequence.undoneStep);
             Assert.Equal(3, sequence.goOnstartStepIndex);
             Run("wait 1.05");
             Assert.Equal(new[] { 3, 4 }, sequence.undoneStep);
             Run("wait 1");
+            Assert.Equal(new[] { 3 }, sequence.undoneStep);
+            Assert.Equal(0, ends);
+            Run("wait 1");
             Assert.Empty(sequence.undoneStep);
             Assert.Equal(5, sequence.currentStepIndex);
+            Assert.Equal(1, ends);
+            Assert.DoesNotContain("Exception:", Output);
+        }
+
+        [Fact]
+        public void J21_RotateStepsTurnEachAxisInProportionAndReachNegativeTargets()
+        {
+            Performed();
+            Transform rabbit = Find(Rabbit).transform;
+            rabbit.localEulerAngles = Vector3.zero;
+            List<SASequence> sequences = Find("Page_1_Rabbit/SpineScript").GetComponent<SAConfig>().sAConfig;
+            sequences.Add(new SASequence { seq = new List<SAStepData> { new SAStepData { stepType = operate.Op_Rotate, rotate = new SARotate { rotateObj = rabbit.gameObject, targetRotate = new Vector3(0, 90, 45), speed = 3 } } } });
+            sequences.Add(new SASequence { seq = new List<SAStepData> { new SAStepData { stepType = operate.Op_Rotate, rotate = new SARotate { rotateObj = rabbit.gameObject, rotateType = SARotate.RotateType.TargetEuler, targetRotate = new Vector3(0, -90, 0), speed = 5 } } } });
+            Seq.StartSAAni(3);
+            Run("wait 1");
+            Assert.Equal("(0.0, 90.0, 45.0)", rabbit.localEulerAngles.ToString());
+            Seq.StartSAAni(4);
+            Run("wait 3");
+            Assert.InRange(rabbit.localEulerAngles.y, 269.9f, 270.1f);
         }
 
         [Theory]

@@ -15,6 +15,7 @@ namespace ARBodyTests
         public bool ar;
         public double ratio;
         public float scale;
+        public long words;
     }
 
     // J23 scene helpers, J24 parent long press, J25 config JSON.
@@ -171,9 +172,12 @@ namespace ARBodyTests
             return button;
         }
 
-        static void Release()
+        // NGUI's release: the mouse-up, OnPress(false), then OnClick.
+        static void Release(GameObject button)
         {
             Player.Mouse(0, false, Vector3.zero);
+            UICamera.Notify(button, "OnPress", false);
+            UICamera.Notify(button, "OnClick", null);
             Player.Step();
         }
 
@@ -181,22 +185,23 @@ namespace ARBodyTests
         public void J24_HoldingThreeSecondsUnlocksOnce()
         {
             GameObject button = ParentButton();
-            UICamera.Notify(button, "OnClick", null);
+            UICamera.Notify(button, "OnPress", true);
             Run("wait 3.1");
-            Release();
+            Release(button);
             Assert.Contains("验证成功", Output);
-            UICamera.Notify(button, "OnClick", null);
+            UICamera.Notify(button, "OnPress", true);
             Run("wait 3.1");
-            Release();
+            Release(button);
             Assert.Equal(2, Output.Split("验证成功").Length);
         }
 
         [Fact]
         public void J24_EarlyReleaseAndMissingColliderAreRefused()
         {
-            UICamera.Notify(ParentButton(), "OnClick", null);
+            GameObject button = ParentButton();
+            UICamera.Notify(button, "OnPress", true);
             Run("wait 2.9");
-            Release();
+            Release(button);
             Assert.Contains("请长按解锁", Output);
             Assert.DoesNotContain("验证成功", Output);
             ParentCheck.AddButtonLis(new GameObject("NoCollider"));
@@ -221,11 +226,12 @@ namespace ARBodyTests
         [Fact]
         public void J25_ToObjectFillsFieldsByType()
         {
-            BookConfig book = JsonUtil.ToObject<BookConfig>(JsonMapper.ToObject("{\"title\":\"Mouth\",\"pages\":3,\"ar\":false,\"ratio\":1.25,\"scale\":2.5}"));
+            BookConfig book = JsonUtil.ToObject<BookConfig>(JsonMapper.ToObject("{\"title\":\"Mouth\",\"pages\":3,\"ar\":false,\"ratio\":1.25,\"scale\":2.5,\"words\":12345678901}"));
             Assert.Equal("Mouth", book.title);
             Assert.Equal(3, book.pages);
             Assert.Equal(1.25, book.ratio);
             Assert.Equal(2.5f, book.scale);
+            Assert.Equal(12345678901L, book.words);
         }
 
         [Fact]

@@ -117,10 +117,8 @@ namespace Utility
             {
                 return double.Parse(value);
             }
-            // Any type not listed above blocks here on console input, then is parsed as an int.
-            var input = Console.ReadLine();
-
-            return int.Parse(value);
+            // Any type not listed above is converted from its text form, e.g. a long.
+            return Convert.ChangeType(value, type);
         }
 
         public static int ToInt(this JsonData jsonData)

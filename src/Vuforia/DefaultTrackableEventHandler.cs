@@ -68,9 +68,9 @@ namespace Vuforia
                                 {
                                     component.enabled = true;
                                 }
+
+                                ARBodyMain.Instance.AppearPage(ARPosSmoothing.Instance.transform);
                             }
-                            
-                            ARBodyMain.Instance.AppearPage(ARPosSmoothing.Instance.transform);
                             return;
                         }                       
                     }
@@ -92,9 +92,9 @@ namespace Vuforia
                             {
                                 component.enabled = true;
                             }
+
+                            ARBodyMain.Instance.AppearPage(ARPosSmoothing.Instance.transform);
                         }
-                        
-                        ARBodyMain.Instance.AppearPage(ARPosSmoothing.Instance.transform);
                         return;
                     }
                 }

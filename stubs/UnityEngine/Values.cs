@@ -209,8 +209,10 @@ public static class Mathf
     public static float Abs(float f) => Math.Abs(f);
     public static int Abs(int value) => Math.Abs(value);
     public static float Max(float a, float b) => a > b ? a : b;
+    public static float Min(float a, float b) => a < b ? a : b;
     public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
     public static float Clamp01(float value) => Clamp(value, 0f, 1f);
+    public static float Repeat(float t, float length) => Clamp(t - (float)Math.Floor(t / length) * length, 0f, length);
 
     public static float Max(params float[] values) => values.Length == 0 ? 0f : values.Max();
 }
