@@ -131,10 +131,6 @@ public class SASeq : MonoBehaviour
         {
             SAStepData tempSAStepData = sAConfig.sAConfig[sAAniIndex].seq[i];
             StartCoroutine(PlaySAStep(tempSAStepData, i));
-            if(sAConfig.sAConfig[sAAniIndex].goOnstartStepIndex > total)
-            {
-                break;
-            }
         }
     }
     public IEnumerator PlaySAStep(SAStepData sAStepData, int stepIndex)

@@ -172,9 +172,11 @@ namespace ARBodyTests
             return button;
         }
 
-        // NGUI's release: the mouse-up, OnPress(false), then OnClick.
-        static void Release(GameObject button)
+        // NGUI's press held for that long, then its release: the mouse-up, OnPress(false), OnClick.
+        void Hold(GameObject button, float seconds)
         {
+            UICamera.Notify(button, "OnPress", true);
+            Run("wait " + seconds);
             Player.Mouse(0, false, Vector3.zero);
             UICamera.Notify(button, "OnPress", false);
             UICamera.Notify(button, "OnClick", null);
@@ -185,23 +187,16 @@ namespace ARBodyTests
         public void J24_HoldingThreeSecondsUnlocksOnce()
         {
             GameObject button = ParentButton();
-            UICamera.Notify(button, "OnPress", true);
-            Run("wait 3.1");
-            Release(button);
+            Hold(button, 3.1f);
             Assert.Contains("验证成功", Output);
-            UICamera.Notify(button, "OnPress", true);
-            Run("wait 3.1");
-            Release(button);
+            Hold(button, 3.1f);
             Assert.Equal(2, Output.Split("验证成功").Length);
         }
 
         [Fact]
         public void J24_EarlyReleaseAndMissingColliderAreRefused()
         {
-            GameObject button = ParentButton();
-            UICamera.Notify(button, "OnPress", true);
-            Run("wait 2.9");
-            Release(button);
+            Hold(ParentButton(), 2.9f);
             Assert.Contains("请长按解锁", Output);
             Assert.DoesNotContain("验证成功", Output);
             ParentCheck.AddButtonLis(new GameObject("NoCollider"));
