@@ -350,7 +350,7 @@ public class ARAlbumUI : MonoBehaviour
 
         if (ARPageSceneUI.Instance != null)
         {
-            ARPageSceneUI.Instance.isPohto = false;
+            ARPageSceneUI.Instance.isPhoto = false;
         }
 
         CommonUIManager.Instance.HideChildGameObj(pageList);

@@ -18,7 +18,7 @@ public class ARPageSceneUI : MonoBehaviour {
 	public GameObject whiteGlitter;
 	public TweenAlpha blackBGAlpha;
 	public Transform photoSharingSystem;
-    public bool isPohto;
+    public bool isPhoto;
 	public GameObject switching;
 
 	void Awake()
@@ -190,7 +190,7 @@ public class ARPageSceneUI : MonoBehaviour {
         ARAlbumUI.Instance.choiceFileName = "BrisaBex_" + ScreenshotManager.ScreenShotNumber + ".png";
         ARAlbumUI.Instance.ShowSharePage(tex);
         photoSharingSystem.Find("Title").gameObject.SetActive(true);
-        isPohto = true;
+        isPhoto = true;
 		// Turning ARCamera off and on runs OnDisable/OnEnable on its components after the camera
 		// restart.
 		GameObject _camera = GameObject.Find("ARCamera");

@@ -41,7 +41,7 @@ namespace Vuforia
                 newStatus == TrackableBehaviour.Status.EXTENDED_TRACKED)
             {
                 Debuger.Log("你还没有权,----------------------------");
-                if(ARPageSceneUI.Instance.isPohto)
+                if(ARPageSceneUI.Instance.isPhoto)
                 {
                     return;
                 }
