@@ -369,8 +369,8 @@ public class ARAlbumUI : MonoBehaviour
 
 		if(ARBodyMain.Instance.curPage !=null)
 		{
-			ARBodyMain.Instance.curPage.EntranceCompelet = false;
-			ARBodyMain.Instance.curPage.PerformCompelet = false;
+			ARBodyMain.Instance.curPage.EntranceComplete = false;
+			ARBodyMain.Instance.curPage.PerformComplete = false;
 		}
 	}
 

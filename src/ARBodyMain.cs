@@ -50,14 +50,14 @@ public class ARBodyMain : MonoBehaviour {
         CameraControl cc = gameObject.AddComponent<CameraControl>();
         cc.TriggerAutoFocus();
 
-        Inti();
+        Init();
     }
 
     /// <summary>
     /// Each current-scene page gets its own ARPage state. A duplicate transform in the list makes
     /// Dictionary.Add throw. otherPageDic stays empty here.
     /// </summary>
-    private void Inti()
+    private void Init()
     {
         curPageObj = null;
         curPage = null;
@@ -154,8 +154,8 @@ public class ARBodyMain : MonoBehaviour {
             curPageObj = pageObj;
             curPage = curPageDic[pageObj];
 
-            curPage.EntranceCompelet = false;
-            curPage.PerformCompelet = false;
+            curPage.EntranceComplete = false;
+            curPage.PerformComplete = false;
 
             curPage.ReadyForSA(pageObj);
         }
@@ -191,7 +191,7 @@ public class ARBodyMain : MonoBehaviour {
         if (curPage != null)
         {
             Debuger.Log("点击到curPage：" );
-            curPage.RestePage();
+            curPage.ResetPage();
         }
 
         curPageObj = null;
@@ -234,9 +234,9 @@ public class ARBodyMain : MonoBehaviour {
                 // curPageObj is non-null here because Update returns while curPage is null.
                 if (clickTrans.parent != null && clickTrans.parent.name == curPageObj.name)
                 {
-                    Debuger.Log("点击到以后curPage.PerformCompelet：" + curPage.PerformCompelet);
+                    Debuger.Log("点击到以后curPage.PerformComplete：" + curPage.PerformComplete);
 
-                    if (curPage.PerformCompelet)
+                    if (curPage.PerformComplete)
                     {
                         ClickPageToShowPerform();
                     }
@@ -250,9 +250,9 @@ public class ARBodyMain : MonoBehaviour {
         //引导
         ShowClick(false);
 
-        Debuger.Log(curPage.PerformCompelet +"-点击到点击到页面执行表演动画：" + curPage.EntranceCompelet);
+        Debuger.Log(curPage.PerformComplete +"-点击到点击到页面执行表演动画：" + curPage.EntranceComplete);
 
-        if (curPage.EntranceCompelet && curPage.PerformCompelet)         //当前入场动画和表演动画都已经播放完成
+        if (curPage.EntranceComplete && curPage.PerformComplete)         //当前入场动画和表演动画都已经播放完成
         {
             curPage.PlayPerformSAAni();
         }
@@ -261,8 +261,8 @@ public class ARBodyMain : MonoBehaviour {
     public void PagePerform()
     {
         // Plays the performance automatically once after the entrance. PlayPerformSAAni sets
-        // PerformCompelet, so this fires once per appearance.
-        if (curPage.EntranceCompelet && !curPage.PerformCompelet && !SASeq.Instance.isPlaySA)      //入场动画完成并且并没有执行表演动画并且并没有执行表演
+        // PerformComplete, so this fires once per appearance.
+        if (curPage.EntranceComplete && !curPage.PerformComplete && !SASeq.Instance.isPlaySA)      //入场动画完成并且并没有执行表演动画并且并没有执行表演
         {
             curPage.PlayPerformSAAni();
         }
@@ -272,7 +272,7 @@ public class ARBodyMain : MonoBehaviour {
 
     public void PageIdle()
     {
-        if (curPage.EntranceCompelet && curPage.PerformCompelet && !SASeq.Instance.isPlaySA)        //执行完入场动画并且执行完表演动画并且并没有执行待机
+        if (curPage.EntranceComplete && curPage.PerformComplete && !SASeq.Instance.isPlaySA)        //执行完入场动画并且执行完表演动画并且并没有执行待机
         {
             curPage.PlayIdleSAAni();
         }
@@ -310,8 +310,8 @@ public class ARBodyMain : MonoBehaviour {
 [System.Serializable]
 public class ARPage    //同一页面下的状态，动画等...
 {
-    public bool EntranceCompelet = false;
-    public bool PerformCompelet = false;
+    public bool EntranceComplete = false;
+    public bool PerformComplete = false;
 
     void Start()
     {
@@ -338,10 +338,10 @@ public class ARPage    //同一页面下的状态，动画等...
         SASeq.Instance.StartPageBGMusic(SASeq.Instance.sAConfig.bgMusic);
         SASeq.Instance.PlayEffectVoice("Cartoon32", "Cartoon32", 1);
 
-        PlayEntranceASAAni(pageObj);
+        PlayEntranceSAAni(pageObj);
     }
 
-    public void PlayEntranceASAAni(Transform pageObj)
+    public void PlayEntranceSAAni(Transform pageObj)
     {
         if(!SASeq.Instance.isPlaySA)
         {
@@ -354,7 +354,7 @@ public class ARPage    //同一页面下的状态，动画等...
         }
 
         // Set even when SASeq was busy and no entrance started.
-        EntranceCompelet = true;
+        EntranceComplete = true;
     }
 
     public void PlayPerformSAAni()
@@ -369,7 +369,7 @@ public class ARPage    //同一页面下的状态，动画等...
 
         // Set even when nothing started, so a busy SASeq skips the performance for this
         // appearance.
-        PerformCompelet = true;
+        PerformComplete = true;
     }
 
     public void PlayIdleSAAni()
@@ -379,10 +379,10 @@ public class ARPage    //同一页面下的状态，动画等...
         }
     }
 
-    public void RestePage()
+    public void ResetPage()
     {
-        EntranceCompelet = false;
-        PerformCompelet = false;
+        EntranceComplete = false;
+        PerformComplete = false;
     }
 
 

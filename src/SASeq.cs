@@ -85,7 +85,7 @@ public class SASeq : MonoBehaviour
                 PlayEffectVoice("Cartoon32", "Cartoon32", 1);
                 StartSAAni(0);
             }
-            ARBodyMain.Instance.curPage.EntranceCompelet = true;
+            ARBodyMain.Instance.curPage.EntranceComplete = true;
         }
         if (Input.GetKeyDown(KeyCode.Alpha1) || Input.GetKeyDown(KeyCode.Keypad1))
         {

@@ -107,7 +107,7 @@ namespace ARBodyTests
             Assert.False(Seq.isPlaySA);
             Assert.Null(Skeleton.AnimationName);
             Assert.Null(ARBodyMain.Instance.curPage);
-            Assert.False(page.EntranceCompelet || page.PerformCompelet);
+            Assert.False(page.EntranceComplete || page.PerformComplete);
             int jumps = Count("Sound Jump: Jump");
             Run("found Page_1_Rabbit\nwait 1");
             Assert.Equal(jumps + 1, Count("Sound Jump: Jump"));
