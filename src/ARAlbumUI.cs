@@ -175,7 +175,7 @@ public class ARAlbumUI : MonoBehaviour
 
 		case "MomentsBtn":
 
-			VerifyManager.ShowVerifyPage(ClickToMements, null);
+			VerifyManager.ShowVerifyPage(ClickToMoments, null);
 
 			break;
 
@@ -394,7 +394,7 @@ public class ARAlbumUI : MonoBehaviour
 		}
 	}
 
-	public void ClickToMements()
+	public void ClickToMoments()
 	{
 		if(ARBodyInfoManager.Instance!=null)
 		{
@@ -435,7 +435,7 @@ public class ARAlbumUI : MonoBehaviour
 
         // The failure callback is set before the share starts, so a failure reported during
         // ShareToOther reaches this page.
-        ARBodyInfoManager.Instance.shareSdkActon = ShareFaile;
+        ARBodyInfoManager.Instance.shareSdkAction = ShareFail;
 
         Debuger.Log("path + choiceFileName:" + this.path + choiceFileName);
 
@@ -445,7 +445,7 @@ public class ARAlbumUI : MonoBehaviour
                                                    this.path + choiceFileName);
     }
 
-    private void ShareFaile(string msg)
+    private void ShareFail(string msg)
     {
         ShowShareFailurePage();
         // A '*' in the format string is turned into a line break.

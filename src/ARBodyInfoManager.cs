@@ -18,7 +18,7 @@ public class ARBodyInfoManager : MonoBehaviour
     }
 
     public delegate void ShareSdkAction(string msg);
-    public ShareSdkAction shareSdkActon;
+    public ShareSdkAction shareSdkAction;
 
     public ARBodyInfo info = new ARBodyInfo();
     public bool isCheckVersion = true;
@@ -80,9 +80,9 @@ public class ARBodyInfoManager : MonoBehaviour
 
     void OnShareResult(int reqID, ResponseState state, PlatformType type, Hashtable result)
     {
-        if (state == ResponseState.Fail && shareSdkActon != null)
+        if (state == ResponseState.Fail && shareSdkAction != null)
         {
-            shareSdkActon(PlatformStr);
+            shareSdkAction(PlatformStr);
         }
     }
 }

@@ -163,14 +163,14 @@ public class ARBodyMenuUI : MonoBehaviour {
                 ClickFindOutMoreBtn(btn);
                 break;
             case "MoreReturnBtn":
-                StartCoroutine(RototaSea(btn, partDic["Part_4_More"], partDic["Part_1_Game"], new Vector3(0, 0, 90), seaRotateSpeed));
+                StartCoroutine(RotateSea(btn, partDic["Part_4_More"], partDic["Part_1_Game"], new Vector3(0, 0, 90), seaRotateSpeed));
                 break;
             case "VideoCtrlBtn":
                 ClickVideoCtrlBtn();
                 break;
             case "HelpReturnBtn":
                 ResetVideo();
-                StartCoroutine(RototaSea(btn, partDic["Part_2_Help"], partDic["Part_1_Game"], new Vector3(0, 0, -90), seaRotateSpeed));
+                StartCoroutine(RotateSea(btn, partDic["Part_2_Help"], partDic["Part_1_Game"], new Vector3(0, 0, -90), seaRotateSpeed));
                 break;
             case "CancelBtn":
                 ClickCancelBtn();
@@ -185,7 +185,7 @@ public class ARBodyMenuUI : MonoBehaviour {
                 StartCoroutine(CountDown(btn));
                 break;
             case "Button_yes":
-                ButtonYesEven();
+                ButtonYesEvent();
                 break;
             case "Button_no":
                 // The parent page is closed first; only VerificationPage1 also restores the main
@@ -208,7 +208,7 @@ public class ARBodyMenuUI : MonoBehaviour {
             case "ExperienceBtn":
                 btn.transform.parent.gameObject.SetActive(false);
                 PlayJumpBookAni("1");
-                ChooesBooks("ARBook_1_HandsAndFeet", "HandsAndFeet");
+                ChooseBooks("ARBook_1_HandsAndFeet", "HandsAndFeet");
                 ARBodyInfoManager.Instance.TrackEvent(ARBodyStaticInfo.quickPlayBtn);
                 break;
             case "DownloadBtn":
@@ -220,7 +220,7 @@ public class ARBodyMenuUI : MonoBehaviour {
         }
     }
 
-    private void ButtonYesEven()
+    private void ButtonYesEvent()
     {
         UILabel numLabel = UIRoot.FindChild("Sea/RegisteredPage1/EnterBox1/Label").GetComponent<UILabel>();
         UILabel vcodeLabel = UIRoot.FindChild("Sea/RegisteredPage1/EnterBox2/Label").GetComponent<UILabel>();
@@ -289,11 +289,11 @@ public class ARBodyMenuUI : MonoBehaviour {
         
         RegisterSYVEREL.Instance.GetVCode(_ul.text);
         int _count = 60;
-        var _recipocal = _btn.transform.parent.FindChild("ReciprocalLable");
+        var _reciprocal = _btn.transform.parent.FindChild("ReciprocalLable");
         _btn.gameObject.SetActive(false);
-        _recipocal.gameObject.SetActive(true);
+        _reciprocal.gameObject.SetActive(true);
 
-        var _label = _recipocal.GetComponent<UILabel>();
+        var _label = _reciprocal.GetComponent<UILabel>();
         // The label shows 59 down to 0, one step per second, after which the button comes back.
         while (_count > 0)
         {
@@ -302,7 +302,7 @@ public class ARBodyMenuUI : MonoBehaviour {
             _label.text = _count.ToString();
         }
 
-        _recipocal.gameObject.SetActive(false);
+        _reciprocal.gameObject.SetActive(false);
         _btn.gameObject.SetActive(true);
     }
 #endregion
@@ -337,7 +337,7 @@ public class ARBodyMenuUI : MonoBehaviour {
                 // so canClick is not reset here.
                 canClick = false;
                 PlayJumpBookAni(names[1]);
-                ChooesBooks(btn.name,names[2]);
+                ChooseBooks(btn.name,names[2]);
                 ARBodyInfoManager.Instance.TrackEvent(ARBodyStaticInfo.selectbookBtn + '_' + names[1]);
                 break;
             default:
@@ -387,7 +387,7 @@ public class ARBodyMenuUI : MonoBehaviour {
             {
                 ARBodyInfoManager.Instance.TrackEvent(ARBodyStaticInfo.menu_More);
             }
-            StartCoroutine(RototaSea(btn, partDic["Part_1_Game"], partDic["Part_4_More"], new Vector3(0, 0, -90), seaRotateSpeed));
+            StartCoroutine(RotateSea(btn, partDic["Part_1_Game"], partDic["Part_4_More"], new Vector3(0, 0, -90), seaRotateSpeed));
         },CloseVerifyCallBack);
     }
     public void ClickHelpBtn(GameObject btn)
@@ -406,7 +406,7 @@ public class ARBodyMenuUI : MonoBehaviour {
             }
         
         }
-        StartCoroutine(RototaSea(btn, partDic["Part_1_Game"], partDic["Part_2_Help"], new Vector3(0, 0, 90), seaRotateSpeed));
+        StartCoroutine(RotateSea(btn, partDic["Part_1_Game"], partDic["Part_2_Help"], new Vector3(0, 0, 90), seaRotateSpeed));
     }
     public void ClickWeChatBtn()
     {
@@ -453,11 +453,11 @@ public class ARBodyMenuUI : MonoBehaviour {
 
     void OnShareByPlatform(PlatformType type)
     {
-        ARBodyInfoManager.Instance.shareSdkActon = new ARBodyInfoManager.ShareSdkAction(ShareFaile);
+        ARBodyInfoManager.Instance.shareSdkAction = ShareFail;
         ARBodyInfoManager.Instance.ShareToOther(4,type, Application.persistentDataPath + "/" + ARBodyInfoManager.Instance.info.shareIconName + ".png");
     }
 
-    private void ShareFaile(string msg)
+    private void ShareFail(string msg)
     {
         ARAlbumUI.Instance.ShowShareFailurePage();
         Debuger.Log("分享失败：" + string.Format("分享失败*请安装{0}后，重新分享", msg).Replace('*', '\n'));
@@ -546,7 +546,7 @@ public class ARBodyMenuUI : MonoBehaviour {
         //将视频的音乐关闭 
         movieTexture.gameObject.GetComponent<AudioSource>().Stop();
     }
-    public void ChooesBooks(string bookName,string definiteName)
+    public void ChooseBooks(string bookName,string definiteName)
     {
         Debuger.Log("audio: ARBody_" + definiteName+"2");
         AudioClip clip;
@@ -743,7 +743,7 @@ public class ARBodyMenuUI : MonoBehaviour {
         }
     }
 
-    public IEnumerator RototaSea(GameObject btn, GameObject from, GameObject to, Vector3 rotate, float speed)
+    public IEnumerator RotateSea(GameObject btn, GameObject from, GameObject to, Vector3 rotate, float speed)
     {
         // Clicks stay blocked for the whole button animation and turn; canClick is set back to
         // true only after the target page's Btn child is shown.

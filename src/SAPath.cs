@@ -69,7 +69,7 @@ public class SAPath : MonoBehaviour
 				|| (moveDir < 0 && curRotate < 180 && curRotate >= 0))
 			{
 				// Always turns by a relative 180°, not to an absolute angle of 180°.
-				yield return StartCoroutine(RotatoTo(new Vector3 (0, 180, 0)));
+				yield return StartCoroutine(RotateTo(new Vector3 (0, 180, 0)));
 			}
 			yield return StartCoroutine(MoveTo(paths[i].localPosition));
 
@@ -93,7 +93,7 @@ public class SAPath : MonoBehaviour
 	}
 
 	//旋转
-	public IEnumerator RotatoTo(Vector3 rotate)
+	public IEnumerator RotateTo(Vector3 rotate)
 	{
 		float x = Mathf.Abs(rotate.x), y = Mathf.Abs(rotate.y), z = Mathf.Abs(rotate.z);
 		float max = Mathf.Max(new float[] { x, y, z });
