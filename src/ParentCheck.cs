@@ -7,7 +7,7 @@ public class ParentCheck : MonoBehaviour
     /// 创建测试实例
     /// </summary>
     /// <returns></returns>
-    static ParentCheck CreatInstance(string _instanceName = "")
+    static ParentCheck CreateInstance(string _instanceName = "")
     {
         ParentCheck instance;
         GameObject go;
@@ -48,7 +48,7 @@ public class ParentCheck : MonoBehaviour
         {
             return;
         }
-        ParentCheck instance = CreatInstance(string.Empty);
+        ParentCheck instance = CreateInstance(string.Empty);
         instance.StartCoroutine(instance.TestClickType(_btn, instance.gameObject));
     }
     /// <summary>

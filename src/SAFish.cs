@@ -10,7 +10,7 @@ public class SAFish : MonoBehaviour
     /// <summary>
     /// 强制停止在旋转
     /// </summary>
-    private bool forceStopAterRotating;
+    private bool forceStopAfterRotating;
 
     private bool isMoving = true;
 
@@ -212,12 +212,12 @@ public class SAFish : MonoBehaviour
 				isRotating = false;
 				isMoving = true;
 				//如果在等待强制停止
-				if (forceStopAterRotating)
+				if (forceStopAfterRotating)
 				{
 					enable = false;
 					isMoving = false;
 					isRotating = false;
-					forceStopAterRotating = false;
+					forceStopAfterRotating = false;
 				}
 			}
 			else

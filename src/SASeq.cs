@@ -311,7 +311,7 @@ public class SASeq : MonoBehaviour
     /// example, a 2 s clip with playCount 3 and speed 2 waits max(2, 6) / 2 = 3 s. A nonzero time
     /// is still raised to at least duration times playCount.
     /// </summary>
-    public IEnumerator PlaySpineAni(GameObject gameObj, SkeletonAnimation spine, int layer, string skin, string aniName, bool isBool = false,
+    public IEnumerator PlaySpineAni(GameObject gameObj, SkeletonAnimation spine, int layer, string skin, string aniName, bool loop = false,
       float time = 0, int playCount = 1, float speed = 1, float delayTime = 0, int index = 0)
     {
         yield return new WaitForSeconds(delayTime);
@@ -336,9 +336,9 @@ public class SASeq : MonoBehaviour
         // pass while the wait still covers several.
         if (playCount > 1)
         {
-            isBool = true;
+            loop = true;
         }
-        spine.state.SetAnimation(0, aniName, isBool);
+        spine.state.SetAnimation(0, aniName, loop);
         if (time == 0)
         {
             time = spine.skeleton.data.FindAnimation(aniName).duration;
