@@ -252,7 +252,7 @@ public class ARAlbumUI : MonoBehaviour
 				
 				yield return www;
 
-				GameObject obj = (GameObject) Instantiate(pic);
+				GameObject obj = Instantiate(pic);
 				obj.transform.parent = gird.transform;
 				
 				obj.GetComponent<ARPic>().InitPic(photoFiles[i].Name,www.texture);
@@ -295,7 +295,7 @@ public class ARAlbumUI : MonoBehaviour
 					yield return www;
 
 
-					GameObject obj = (GameObject) Instantiate(pic);
+					GameObject obj = Instantiate(pic);
 					obj.transform.parent = gird.transform;
 					
 					// The picture is named without the ".png" extension here, while InitAlbum
@@ -322,7 +322,7 @@ public class ARAlbumUI : MonoBehaviour
 					yield return www;
 					
 					
-					GameObject obj = (GameObject) Instantiate(pic);
+					GameObject obj = Instantiate(pic);
 					obj.transform.parent = gird.transform;
 					
 					obj.GetComponent<ARPic>().InitPic("BrisaBex" + "_"+i,www.texture);

@@ -35,7 +35,7 @@ public class AnimatorFrameCtrl : MonoBehaviour
         // Needs an active object named SoundSpeaker with an AudioSource and an object named
         // StaticGameObject in the scene; GameObject.Find returns null otherwise.
         GameObject SoundSpeakerPrefab = GameObject.Find("SoundSpeaker");//获取预制体SoundSpeaker(包含：AudioSource)
-        GameObject Speaker = Instantiate(SoundSpeakerPrefab) as GameObject;//克隆SoundSpeaker
+        GameObject Speaker = Instantiate(SoundSpeakerPrefab);//克隆SoundSpeaker
         Speaker.transform.parent = GameObject.Find("StaticGameObject").transform;//父物体
         if(audioNameList.Length > 1 && audioNameList[1] != null)
         {

@@ -381,7 +381,7 @@ public class SASeq : MonoBehaviour
         }
         else
         {
-            GameObject insSpeaker = Instantiate(GameObject.Find("SoundSpeaker")) as GameObject;
+            GameObject insSpeaker = Instantiate(GameObject.Find("SoundSpeaker"));
             insSpeaker.transform.parent = GameObject.Find("StaticGameObject").transform;
             insSpeaker.name = speakerName;
             float acLength = audioClip.length;
@@ -602,7 +602,7 @@ public class SASeq : MonoBehaviour
         }
         else
         {
-            GameObject insSpeaker = Instantiate(GameObject.Find("SoundSpeaker")) as GameObject;
+            GameObject insSpeaker = Instantiate(GameObject.Find("SoundSpeaker"));
             insSpeaker.transform.parent = GameObject.Find("StaticGameObject").transform;
             insSpeaker.name = speakerName;
             float acLength = audioClip.length;

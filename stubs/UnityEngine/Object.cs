@@ -12,7 +12,6 @@ public class Object
     public virtual string name { get; set; } = "";
 
     public static void Destroy(Object obj, float t = 0f) => Player.Destroy(obj, t);
-    public static Object Instantiate(Object original) => Player.Clone(original);
     public static T Instantiate<T>(T original) where T : Object => (T)Player.Clone(original);
     public static void DontDestroyOnLoad(Object target) => Player.Keep(target);
 
