@@ -56,9 +56,6 @@ public class ARLoadingUI : MonoBehaviour
 
     private IEnumerator AniCtrl()
     {
-        Animator ani = fish.FindChild("Loading1").GetComponent<Animator>();
-
-
         while (fish.localPosition.x < targetPosX)
         {
             float time = fish.FindChild("Loading1").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).length;

@@ -32,7 +32,6 @@ public class TestShader : MonoBehaviour
 
         for (int i = 0; i < materials.Length; i++)
         {
-            Shader sh = materials[i].shader;
             materials[i].shader = Shader.Find(shaderName);
             // Each frame moves Time.deltaTime × 0.0011 of the remaining gap, e.g. about 0.0018% at
             // 60 fps.
