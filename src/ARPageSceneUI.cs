@@ -206,8 +206,8 @@ public class ARPageSceneUI : MonoBehaviour {
 		string[] pageStr = pageObj.parent.name.Split(new char[]{'_'});
 		UITexture coverTex = switching.transform.FindChild("Cover").GetComponent<UITexture>();
 		
-		Texture2D scene = Resources.Load<Texture2D>("UI/Book/Book" + pageStr[1]);
-		coverTex.mainTexture = scene;
+		Texture2D cover = Resources.Load<Texture2D>("UI/Book/Book" + pageStr[1]);
+		coverTex.mainTexture = cover;
 		switching.SetActive(true);
 	}
 }
